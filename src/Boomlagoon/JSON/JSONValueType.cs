@@ -1,0 +1,14 @@
+namespace Boomlagoon.JSON
+{
+	/// <summary>
+	/// The kind of data a parsed JSON value holds.
+	/// </summary>
+	public enum JSONValueType {
+		String,
+		Number,
+		Object,
+		Array,
+		Boolean,
+		Null,
+	}
+}

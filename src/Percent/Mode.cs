@@ -1,0 +1,7 @@
+namespace Percent{
+
+	/// <summary>
+	/// The direction in which banners are laid out.
+	/// </summary>
+	public enum Mode{VERTICAL,HORIZONTAL}
+}
