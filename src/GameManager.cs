@@ -202,8 +202,7 @@ public class GameManager : MonoBehaviour
         // player object when the inspector field is empty.
         CharacterHatBought = new ObscuredBool[playerObj.myHats.Length];
         // MissionClearStats is sized by MissionCount, not by the hat count; CheckMyMission indexes
-        // it with the scroll column index minus 2, so it must hold at least as many slots as there
-        // are scroll columns.
+        // it with the mission row, hat index minus 1.
         MissionClearStats = new ObscuredBool[MissionCount];
 
         SA.Common.Pattern.Singleton<UM_GameServiceManager>.Instance.Connect();
@@ -1404,8 +1403,8 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Each scroll column's myIndex is a hat index; only hats 1 to 7 can be earned here, by
-    /// finishing the run within the given number of days. The clear flag is read at myIndex but
-    /// written at the column index minus 2, so the column order has to keep these two aligned.
+    /// finishing the run within the given number of days. Hat h's clear flag is mission row h - 1,
+    /// as MissionListManager shows it.
     /// </summary>
     public void CheckMyMission()
     {
@@ -1414,13 +1413,13 @@ public class GameManager : MonoBehaviour
         {
             int myIndex = 0;
             myIndex = ScrollManager.scrollColumns[i].myIndex;
-            if (myIndex != 0 && myIndex != 12 && myIndex <= 7 && !MissionClearStats[myIndex])
+            if (myIndex != 0 && myIndex != 12 && myIndex <= 7 && !MissionClearStats[myIndex - 1])
             {
                 bool clearMyMission = returnMission(myIndex);
                 if (clearMyMission)
                 {
                     checkIsCleared = true;
-                    int missionIndex = i - 2;
+                    int missionIndex = myIndex - 1;
                     MissionClearStats[missionIndex] = true;
                     ObscuredPrefs.SetBool("MissionClearStats" + missionIndex, true);
                     CharacterHatBought[myIndex] = true;

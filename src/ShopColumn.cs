@@ -617,9 +617,7 @@ public class ShopColumn : MonoBehaviour
 
             case shopItemType.PET_PICKER_STATS:
 
-                // Pet stats use index - 1, so these columns must be initialised with an index of 1
-                // or more.
-                GameManager.PET_Picker_ItemBought[index - 1] = true;
+                GameManager.PET_Picker_ItemBought[index] = true;
 
                 gameMng.ResetPetList(0);
 
@@ -639,7 +637,7 @@ public class ShopColumn : MonoBehaviour
 
             case shopItemType.PET_ATTACKER_STATS:
 
-                GameManager.PET_Attacker_ItemBought[index - 1] = true;
+                GameManager.PET_Attacker_ItemBought[index] = true;
 
                 gameMng.ResetPetList(1);
 
@@ -658,7 +656,7 @@ public class ShopColumn : MonoBehaviour
 
             case shopItemType.PET_SPITER_STATS:
 
-                GameManager.PET_Spiter_ItemBought[index - 1] = true;
+                GameManager.PET_Spiter_ItemBought[index] = true;
 
                 gameMng.ResetPetList(2);
 

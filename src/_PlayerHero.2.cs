@@ -158,7 +158,7 @@ public class _PlayerHero : MonoBehaviour {
 
 
 				UIManager.Instance.SetShopButton(true);
-				
+				isCollWithHome = true;
 
                 break;
             case 16:  // 아이템
@@ -229,7 +229,7 @@ public class _PlayerHero : MonoBehaviour {
         }else{
             if(myRig.velocity.x > -currentSpeed){
                 myRig.velocity = moveDir;
-            }else if(myRig.velocity.x < currentSpeed){
+            }else if(myRig.velocity.x < -currentSpeed){
 				myRig.velocity += new Vector2(0.15f, 0f);
             }
         }

@@ -331,7 +331,7 @@ public class _PlayerPet : MonoBehaviour {
         }else{
             if(myRig.velocity.x > -CurrentSpeed){
                 myRig.velocity = moveDir;
-            }else if(myRig.velocity.x < CurrentSpeed){
+            }else if(myRig.velocity.x < -CurrentSpeed){
 				myRig.velocity += new Vector2(0.15f, 0f);
             }
         }

@@ -45,7 +45,7 @@ namespace Percent
 		private ViewManager viewManager;
 
 		//Hiddens
-		private int id = -1;	// placeholder: set the cross marketing ID
+		private int id = 1;
 		private int levelOfCallShow = -1;
 		/// <summary>
 		/// Starts at -2, distinct from the -1 "not called" value, so a show() made before any scene
