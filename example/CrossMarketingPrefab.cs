@@ -53,12 +53,15 @@ namespace Example
             // Both arrays: the seven views' moves (title, main, sub title, four icons), the
             // background's fade, then the buttons' move (played in HORIZONTAL mode only).
             RawImage[] moved = { title, main, subTitle, sub[0], sub[1], sub[2], sub[3] };
+            // The hide moves hold their VERTICAL end x: a show skipped for low FPS makes the close jump
+            // to these without setting them (AnimationManager.hideAnimationToEnd).
+            float[] hideX = { -2610, -2610, -2610, -2225, -2482, -2738, -2995 };
             var showTweens = new PercentTween[9];
             var hideTweens = new PercentTween[9];
             for (int i = 0; i < moved.Length; i++)
             {
                 showTweens[i] = NewMove(moved[i].gameObject, 0);
-                hideTweens[i] = NewMove(moved[i].gameObject, 0);
+                hideTweens[i] = NewMove(moved[i].gameObject, hideX[i]);
             }
             showTweens[7] = NewFade(background.gameObject, new Color(0, 0, 0, 0), new Color(0, 0, 0, 0.7f));
             hideTweens[7] = NewFade(background.gameObject, new Color(0, 0, 0, 0.7f), new Color(0, 0, 0, 0));

@@ -26,6 +26,7 @@ namespace Example
         {
             FreshProcess.Reset();
             contacts.Clear();
+            clock = fixedClock = 0f;
             if (server == null)
             {
                 server = new MarketingServer();

@@ -20,6 +20,8 @@ namespace Example
         {
             Obj("Loading Camera", null, 0, 0, typeof(Camera)).transform.localPosition = new Vector3(0, 0, -10);
             Obj("LoadingSceneManager", null, 0, 0, typeof(LoadingSceneManager));
+            // Kept across scene loads by its DonDestory.
+            Obj("DonDestory", null, 0, 0, typeof(DonDestory));
             CrossMarketingPrefab.Build();
         }
 

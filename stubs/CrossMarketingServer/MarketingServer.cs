@@ -39,6 +39,9 @@ namespace CrossMarketingServer
         /// <summary>The server's address, e.g. "http://127.0.0.1:50123/"; set by Start.</summary>
         public string BaseUrl { get; private set; }
 
+        /// <summary>The query of the last /get_marketing_data request, e.g. "?os=android&amp;id=1&amp;country=US".</summary>
+        public string LastDataQuery { get; private set; }
+
         /// <summary>The clicks reported so far, as (id, to_id).</summary>
         public IReadOnlyList<(int id, int toId)> Clicks
         {
@@ -120,6 +123,7 @@ namespace CrossMarketingServer
 
             if (path == "get_marketing_data")
             {
+                LastDataQuery = context.Request.Url.Query;
                 Send(context, "application/json", Encoding.UTF8.GetBytes(MarketingData(query["id"])));
             }
             else if (path == "post_cross_click")

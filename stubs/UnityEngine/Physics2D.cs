@@ -8,7 +8,7 @@ namespace UnityEngine
     public enum ForceMode2D { Force, Impulse }
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
-    /// <summary>A 2D body: each fixed step a simulated dynamic body gains gravity and moves its transform.</summary>
+    /// <summary>A 2D body: each fixed step a simulated body moves its transform by its velocity; a dynamic one also gains gravity.</summary>
     public sealed class Rigidbody2D : Component
     {
         Vector2 m_Velocity;
@@ -42,7 +42,7 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            m_Velocity.y += -9.81f * m_GravityScale * dt;
+            if (m_BodyType == RigidbodyType2D.Dynamic) m_Velocity.y += -9.81f * m_GravityScale * dt;
             Transform t = transform;
             t.position += (Vector3)(m_Velocity * dt);
             Vector3 e = t.eulerAngles;
@@ -131,7 +131,7 @@ namespace UnityEngine
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 foreach (Component c in go.components)
                 {
-                    if (c is Rigidbody2D rb && rb.simulated && rb.bodyType == RigidbodyType2D.Dynamic) rb.Step(dt);
+                    if (c is Rigidbody2D rb && rb.simulated && rb.bodyType != RigidbodyType2D.Static) rb.Step(dt);
                 }
             }
         }
