@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: Transform and RectTransform (plain: parent rotation and scale are ignored).
+// Part of the stand-in for the Unity engine: Transform and RectTransform (plain: parent rotation is ignored).
 using System;
 using System.Collections;
 using System.Collections.Generic;
