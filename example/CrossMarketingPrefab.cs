@@ -16,12 +16,12 @@ namespace Example
 
         internal static GameObject Build()
         {
-            GameObject root = NewObject("PercentCrossMarketing", null);
+            GameObject root = Scenes.Ui("PercentCrossMarketing", null, 0, 0);
             root.AddComponent<CanvasScaler>();
 
             // The views are made before the manager's object: Awake runs in creation order, and the
             // manager's Awake lays out the views, which needs the ViewManager's Awake first.
-            GameObject views = NewObject("CrossViews", null);
+            GameObject views = Scenes.Ui("CrossViews", null, 0, 0);
             RawImage background = NewImage("CrossBackground", views.transform, new Color(0, 0, 0, 0), new Vector2(4000, 4000));
             RawImage title = NewImage("CrossTitle", views.transform, Transparent(), new Vector2(1000, 200));
             RawImage main = NewImage("CrossMain", views.transform, Transparent(), new Vector2(1010, 1510));
@@ -33,12 +33,12 @@ namespace Example
             }
 
             // Each button sits under its own parent, which ViewManager places by mode.
-            GameObject buttonGroup = NewObject("CrossButtons", views.transform);
+            GameObject buttonGroup = Scenes.Ui("CrossButtons", views.transform, 0, 0);
             var buttons = new RawImage[2];
             string[] buttonNames = { "CrossCloseRight", "CrossCloseLeft" };
             for (int i = 0; i < buttons.Length; i++)
             {
-                GameObject holder = NewObject(buttonNames[i] + "Parent", buttonGroup.transform);
+                GameObject holder = Scenes.Ui(buttonNames[i] + "Parent", buttonGroup.transform, 0, 0);
                 buttons[i] = NewImage(buttonNames[i], holder.transform, Transparent(), new Vector2(120, 120));
             }
 
@@ -68,14 +68,14 @@ namespace Example
             showTweens[8] = NewMove(buttonGroup, 0);
             hideTweens[8] = NewMove(buttonGroup, -2610);
 
-            GameObject animations = NewObject("CrossAnimations", null);
+            GameObject animations = Scenes.Ui("CrossAnimations", null, 0, 0);
             AnimationManager animationManager = animations.AddComponent<AnimationManager>();
             animationManager.viewManager = viewManager;
             animationManager.showTweens = showTweens;
             animationManager.hideTweens = hideTweens;
             animationManager.ignoreTimeScale = true;
 
-            GameObject managerObject = NewObject("CrossMarketingManager", root.transform);
+            GameObject managerObject = Scenes.Ui("CrossMarketingManager", root.transform, 0, 0);
             views.transform.SetParent(managerObject.transform, false);
             animations.transform.SetParent(managerObject.transform, false);
             CrossMarketingManager manager = managerObject.AddComponent<CrossMarketingManager>();
@@ -84,25 +84,15 @@ namespace Example
             manager.ignoreTimeScale = true;
 
             // The listeners that the prefab's buttons hold.
-            AddButton(main, manager.onMainImageClick);
-            AddButton(sub[0], manager.onFirstSubImageClick);
-            AddButton(sub[1], manager.onSecondSubImageClick);
-            AddButton(sub[2], manager.onThirdSubImageClick);
-            AddButton(sub[3], manager.onFourthSubImageClick);
-            AddButton(buttons[0], manager.hideAndDestroy);
-            AddButton(buttons[1], manager.hideAndDestroy);
+            Scenes.Listen(main.gameObject, manager.onMainImageClick);
+            Scenes.Listen(sub[0].gameObject, manager.onFirstSubImageClick);
+            Scenes.Listen(sub[1].gameObject, manager.onSecondSubImageClick);
+            Scenes.Listen(sub[2].gameObject, manager.onThirdSubImageClick);
+            Scenes.Listen(sub[3].gameObject, manager.onFourthSubImageClick);
+            Scenes.Listen(buttons[0].gameObject, manager.hideAndDestroy);
+            Scenes.Listen(buttons[1].gameObject, manager.hideAndDestroy);
 
             return root;
-        }
-
-        private static GameObject NewObject(string name, Transform parent)
-        {
-            var obj = new GameObject(name, typeof(RectTransform));
-            if (parent != null)
-            {
-                obj.transform.SetParent(parent, false);
-            }
-            return obj;
         }
 
         private static Color Transparent()
@@ -112,7 +102,7 @@ namespace Example
 
         private static RawImage NewImage(string name, Transform parent, Color color, Vector2 size)
         {
-            GameObject obj = NewObject(name, parent);
+            GameObject obj = Scenes.Ui(name, parent, 0, 0);
             obj.GetComponent<RectTransform>().sizeDelta = size;
             RawImage image = obj.AddComponent<RawImage>();
             image.color = color;
@@ -136,11 +126,6 @@ namespace Example
             tween.fromColor = fromColor;
             tween.toColor = toColor;
             return tween;
-        }
-
-        private static void AddButton(RawImage image, UnityEngine.Events.UnityAction onClick)
-        {
-            image.gameObject.AddComponent<Button>().onClick.AddListener(onClick);
         }
     }
 }

@@ -21,8 +21,8 @@ namespace Example
         internal static MarketingServer Server => server;
 
         /// <summary>Launches the game afresh: statics as at process start, the cross-marketing server, no ads,
-        /// the scenes registered, Loading (0) loaded.</summary>
-        internal static void Start()
+        /// the scenes registered, Loading (0) loaded. A test may arrange settings or scenes just before the launch.</summary>
+        internal static void Start(Action arrange = null)
         {
             FreshProcess.Reset();
             contacts.Clear();
@@ -35,6 +35,7 @@ namespace Example
             PercentHttp.HOST = server.BaseUrl.TrimEnd('/');
             UM_AdManager.Reset();
             Scenes.Register();
+            arrange?.Invoke();
             EngineHost.Launch();
         }
 
@@ -151,6 +152,12 @@ namespace Example
         /// <summary>The live object with this name, active or not (active ones first).</summary>
         internal static GameObject Find(string name)
         {
+            return TryFind(name) ?? throw new InvalidOperationException("no object named " + name);
+        }
+
+        /// <summary>As Find, but null when there is none.</summary>
+        static GameObject TryFind(string name)
+        {
             GameObject inactive = null;
             foreach (GameObject go in EngineHost.Objects)
             {
@@ -163,19 +170,7 @@ namespace Example
                     inactive ??= go;
                 }
             }
-            return inactive ?? throw new InvalidOperationException("no object named " + name);
-        }
-
-        static GameObject TryFind(string name)
-        {
-            foreach (GameObject go in EngineHost.Objects)
-            {
-                if (go.name == name)
-                {
-                    return go;
-                }
-            }
-            return null;
+            return inactive;
         }
 
         /// <summary>One line of what the screen shows.</summary>

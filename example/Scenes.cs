@@ -312,7 +312,7 @@ namespace Example
             return new AudioClip { name = name };
         }
 
-        static void Listen(GameObject go, params UnityAction[] listeners)
+        internal static void Listen(GameObject go, params UnityAction[] listeners)
         {
             Button button = go.GetComponent<Button>() ?? go.AddComponent<Button>();
             foreach (UnityAction listener in listeners)

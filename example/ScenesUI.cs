@@ -233,7 +233,7 @@ namespace Example
             return all.ToArray();
         }
 
-        static GameObject Ui(string name, Transform parent, float x, float y, params Type[] components)
+        internal static GameObject Ui(string name, Transform parent, float x, float y, params Type[] components)
         {
             var types = new Type[components.Length + 1];
             types[0] = typeof(RectTransform);

@@ -28,24 +28,23 @@ namespace Tests
 
         static float Alpha(string name) => Get<RawImage>(name).color.a;
 
-        /// <summary>Quits and launches again as Host.Start does, but with the module's requests sent to host
+        /// <summary>Quits and launches again, with the module's requests sent to host
         /// and, for HORIZONTAL, the module's mode changed in the Loading scene.</summary>
         static void RelaunchAt(string host, Mode mode = Mode.VERTICAL)
         {
             Host.Quit();
-            FreshProcess.Reset();
-            UM_AdManager.Reset();
-            Scenes.Register();
-            if (mode == Mode.HORIZONTAL)
+            Host.Start(() =>
             {
-                EngineHost.RegisterScene(0, "Loading", () =>
+                if (mode == Mode.HORIZONTAL)
                 {
-                    new GameObject("LoadingSceneManager").AddComponent<LoadingSceneManager>();
-                    CrossMarketingPrefab.Build().GetComponentInChildren<CrossMarketingManager>().mode = mode;
-                });
-            }
-            PercentHttp.HOST = host;
-            EngineHost.Launch();
+                    EngineHost.RegisterScene(0, "Loading", () =>
+                    {
+                        new GameObject("LoadingSceneManager").AddComponent<LoadingSceneManager>();
+                        CrossMarketingPrefab.Build().GetComponentInChildren<CrossMarketingManager>().mode = mode;
+                    });
+                }
+                PercentHttp.HOST = host;
+            });
         }
 
         /// <summary>A server of the test's own on this machine: it answers each marketing data request with

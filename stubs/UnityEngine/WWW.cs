@@ -1,8 +1,6 @@
 // Part of the stand-in for the Unity engine: WWW (a real HTTP GET in the background) and textures holding PNG bytes.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -125,59 +123,9 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>The PNG bytes kept, or a blank (transparent) PNG of the texture's size.</summary>
-        public byte[] EncodeToPNG() => png != null ? (byte[])png.Clone() : BlankPng(m_Width, m_Height);
+        /// <summary>The PNG bytes kept (none before a LoadImage).</summary>
+        public byte[] EncodeToPNG() => png != null ? (byte[])png.Clone() : Array.Empty<byte>();
 
         static int ReadInt(byte[] d, int at) => (d[at] << 24) | (d[at + 1] << 16) | (d[at + 2] << 8) | d[at + 3];
-
-        static byte[] BlankPng(int width, int height)
-        {
-            var raw = new MemoryStream();
-            using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-            {
-                var row = new byte[1 + width * 4];
-                for (int y = 0; y < height; y++) z.Write(row, 0, row.Length);
-            }
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            var header = new byte[13];
-            WriteInt(header, 0, width);
-            WriteInt(header, 4, height);
-            header[8] = 8;
-            header[9] = 6;
-            Chunk(png, "IHDR", header);
-            Chunk(png, "IDAT", raw.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        static void WriteInt(byte[] d, int at, int v)
-        {
-            d[at] = (byte)(v >> 24);
-            d[at + 1] = (byte)(v >> 16);
-            d[at + 2] = (byte)(v >> 8);
-            d[at + 3] = (byte)v;
-        }
-
-        static void Chunk(Stream s, string type, byte[] data)
-        {
-            var buf = new byte[12 + data.Length];
-            WriteInt(buf, 0, data.Length);
-            Encoding.ASCII.GetBytes(type, 0, 4, buf, 4);
-            Array.Copy(data, 0, buf, 8, data.Length);
-            WriteInt(buf, 8 + data.Length, (int)Crc32(buf, 4, 4 + data.Length));
-            s.Write(buf, 0, buf.Length);
-        }
-
-        static uint Crc32(byte[] d, int start, int count)
-        {
-            uint crc = 0xFFFFFFFF;
-            for (int i = start; i < start + count; i++)
-            {
-                crc ^= d[i];
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            }
-            return ~crc;
-        }
     }
 }
