@@ -42,8 +42,10 @@ namespace Example
             controller.NotificationText = Hidden(notification);
             BuildRecordBox(hud);
             Listen(Picture("ReplayButton", hud, -200, -450).gameObject, gm.ReplayGame, sound.UI_ButtonClicked);
-            Listen(Picture("PauseReplayButton", hud, 0, -450).gameObject, gm.ReplayOnPause, sound.UI_ButtonClicked);
-            Listen(Picture("HomeButton", hud, 200, -450).gameObject, gm.GoHome, sound.UI_ButtonClicked);
+            // Each leaves the run as its name says, then reloads the Game scene as ReplayGame does.
+            UnityEngine.Events.UnityAction reload = () => ui.SetLoadingPanel(true, false, false);
+            Listen(Picture("PauseReplayButton", hud, 0, -450).gameObject, gm.ReplayOnPause, reload, sound.UI_ButtonClicked);
+            Listen(Picture("HomeButton", hud, 200, -450).gameObject, gm.GoHome, gm.OnApplicationQuit, reload, sound.UI_ButtonClicked);
 
             ui.titlePanel = BuildTitle(gm, ui, sound, canvas);
             BuildShop(gm, ui, sound, canvas);

@@ -43,9 +43,11 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// GameManager's Awake and OnEnable have run by now: load the saved data, then set up the title.
+    /// The scene starts on its title with no run going, also when it is reloaded during a run.
     /// </summary>
     void Start()
     {
+        GameManager.GameStarted = false;
         GameManager.Instance.LoadMyData();
         GameManager.Instance.SetTitleDoRongNyong();
         SetGoldText();

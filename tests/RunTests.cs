@@ -346,6 +346,14 @@ namespace Tests
             Host.Click("StartButton");
             Assert.Equal(1, Hero.GetComponent<_PlayerHero>().Damage);
             Assert.Equal(30000f, (float)Castle.Current_HP);
+            // A replay in the middle of a run: the title's clock stands still and the next run starts at 00:00.
+            Host.Wait(3f);
+            Host.Click("ReplayButton");
+            Host.Wait(2f);
+            Assert.Equal("00:00", UIManager.Instance.timeText.text);
+            Host.Click("StartButton");
+            Host.Wait(1.5f);
+            Assert.Equal("00:01", UIManager.Instance.timeText.text);
         }
 
         [Fact]
@@ -359,9 +367,15 @@ namespace Tests
             Assert.Equal(0, (int)GameManager.PLAYER_POWER);
             Assert.False(GameManager.TutorialMode);
             Assert.False(ObscuredPrefs.GetBool("TutorialMode", true));
-            string time = UIManager.Instance.timeText.text;
+            // The Game scene reloads on its title with the wiped run; Start begins a fresh run.
             Host.Wait(2f);
-            Assert.Equal(time, UIManager.Instance.timeText.text);
+            Assert.True(UIManager.Instance.titlePanel.activeSelf);
+            Assert.Equal("100", UIManager.Instance.goldText.text);
+            Assert.Equal("00:00", UIManager.Instance.timeText.text);
+            Host.Click("StartButton");
+            Host.Wait(1.5f);
+            Assert.Equal("00:01", UIManager.Instance.timeText.text);
+            Assert.False(UIManager.Instance.tutorialHints[0].activeSelf);
 
             Relaunch();
             StartRun();
@@ -369,11 +383,18 @@ namespace Tests
             OpenShop();
             Host.Click("Power 1");
             Host.Click("HomeButton");
-            time = UIManager.Instance.timeText.text;
+            string time = UIManager.Instance.timeText.text;
+            float left = GameManager.myScore;
             Host.Wait(2f);
+            Assert.True(UIManager.Instance.titlePanel.activeSelf);
             Assert.Equal(time, UIManager.Instance.timeText.text);
-            Assert.Equal(4800, (int)GameManager.Gold);
+            Assert.Equal("4800", UIManager.Instance.goldText.text);
+            // Start resumes the run where Home left it, with its upgrade.
+            Host.Click("StartButton");
+            Host.Wait(1.5f);
+            Assert.InRange((float)GameManager.myScore, left + 1.45f, left + 1.55f);
             Assert.True(GameManager.PowerItemBought[0]);
+            Assert.Equal(2, Hero.GetComponent<_PlayerHero>().Damage);
         }
 
         [Fact]
