@@ -75,6 +75,23 @@ namespace Tests
             return listener;
         }
 
+        /// <summary>What the game prints to standard output while act runs.</summary>
+        static string Printed(Action act)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                act();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
         static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -137,20 +154,13 @@ namespace Tests
         {
             Relaunch();
             Host.Wait(2.6f);
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
+            string output = Printed(() =>
             {
                 Host.Click("CrossMain");
                 Host.Click("CrossIcon4");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Contains("OpenURL https://store.example/app/2", output.ToString());
-            Assert.Contains("OpenURL https://store.example/app/6", output.ToString());
+            });
+            Assert.Contains("OpenURL https://store.example/app/2", output);
+            Assert.Contains("OpenURL https://store.example/app/6", output);
             Assert.Equal(new[] { (1, 2), (1, 6) }, Host.Server.Clicks.TakeLast(2));
         }
 
@@ -186,15 +196,15 @@ namespace Tests
                 RelaunchAt(missing.Prefixes.First().TrimEnd('/'));
                 Host.Wait(0.1f);
                 Assert.False(ModuleAlive);
-                ToTitle();
+                // The Game scene asks CrossMarketingManager.Instance to show: a bare manager, with nothing to load.
+                Assert.DoesNotContain("Exception in", Printed(ToTitle));
                 Assert.False(Showing);
             }
 
             RelaunchAt("http://127.0.0.1:" + FreePort());
             ToTitle();
-            Assert.True(ModuleAlive);
+            Assert.False(ModuleAlive);
             Assert.False(Showing);
-            Assert.False(Get<RawImage>("CrossBackground").raycastTarget);
         }
 
         [Fact]
@@ -211,7 +221,8 @@ namespace Tests
             File.Delete(Path.Combine(CacheDir, iconFile + ".png"));
             Relaunch();
             Host.Wait(0.1f);
-            Assert.Equal(8, Directory.GetFiles(CacheDir).Length);
+            // The title's old file goes with its new one; the lost icon is fetched again.
+            Assert.Equal(7, Directory.GetFiles(CacheDir).Length);
             Assert.Equal(Host.Server.BaseUrl + "image/title/head.png", PlayerPrefs.GetString(ImageManager.PREF_MAIN_TITLE_URL));
             Assert.NotEqual(iconFile, PlayerPrefs.GetString(ImageManager.PREF_GAME_ICON_IMG_FILE_NAME + 3));
         }

@@ -67,7 +67,7 @@ namespace Percent
 		{
 			viewManager.setPosToShowPos ();
 
-			for(int i =0; i< hideTweens.Length-2; i++)
+			for(int i =0; i< showTweens.Length-2; i++)
 			{
 				showTweens[i].ignoreTimeScale = ignoreTimeScale;
 				((MoveXTween)showTweens[i]).targetLocalX = viewManager.showAnimXes[i];

@@ -237,6 +237,10 @@ namespace Percent
 		
 		private void Awake()
 		{
+			// A manager that Instance made on a bare object has no prefab around it: nothing to load or show.
+			if (transform.parent == null)
+				return;
+
 			if( didCrossMarketingIDSet() )
 			{
 				initialize();
@@ -384,9 +388,8 @@ namespace Percent
 
 		private void OnDestroy()
 		{
-			// cacheFrameRate defaults to 60, so if no animated show ran this sets targetFrameRate
-			// to 60.
-			if(animationMode)
+			// Only an animated show changed targetFrameRate; it gets back the rate cached then.
+			if(animationMode && isShowing)
 				Application.targetFrameRate = cacheFrameRate;
 
 			if(onDestroy != null)

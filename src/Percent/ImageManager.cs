@@ -83,6 +83,8 @@ namespace Percent
 			
 			try
 			{
+				// The file this key held before is dropped, or it would be left behind on disk.
+				File.Delete (resolvePath (PlayerPrefs.GetString (prefFileName, STR_EMPTY)));
 				PlayerPrefs.SetString (prefUrlName, url);
 				PlayerPrefs.SetString (prefFileName, fileName);
 				
@@ -125,9 +127,10 @@ namespace Percent
 				try{
 					 byte[] fileData = File.ReadAllBytes(filePath); 
 					 // 2x2 is only a placeholder; LoadImage resizes it. Returns null if the file
-					 // is missing or reading throws.
+					 // is missing, reading throws or the bytes are no image.
 					 tex = new Texture2D(2,2, TextureFormat.ARGB32, false); 
-					tex.LoadImage(fileData); //..this will auto-resize the texture dimensions. 
+					if (!tex.LoadImage(fileData)) //..this will auto-resize the texture dimensions. 
+						tex = null;
 				}catch{
 					Logger.error("Cached file load fail");
 				}

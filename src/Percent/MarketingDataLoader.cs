@@ -68,6 +68,9 @@ namespace Percent
 				}
 			}else{
 
+				if(onDataLoadAction != null)
+					onDataLoadAction(false);
+
 				Logger.error ("WWW Error: "+www.error);
 				Logger.error ("request error");
 			}
