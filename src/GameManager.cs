@@ -605,9 +605,10 @@ public class GameManager : MonoBehaviour
             float overTemp = myScore;
             int totalDayCount = 1;
             // totalDayCount counts full day-plus-night cycles (2 × ChangeDayCountMax each),
-            // starting from day 1. dayCount adds a 30 s offset before splitting into half-cycles.
-            // Example with ChangeDayCountMax 60 and myScore 130: the day is 2, dayCount 160
-            // becomes 40 after 2 halves, so the run resumes 40 s into the current half.
+            // starting from day 1. The 30 s added to dayCount is one half-cycle (ChangeDayCountMax
+            // is 30), so dayresult numbers the current half from 1, odd a day and even a night, and
+            // dayCount ends as the time into it. Example: myScore 100 is dayresult 4 (the second
+            // night) and 10 s into it, on day 2.
             float dayCount = myScore + 30;
             int dayresult = 0;
             while (overTemp >= ChangeDayCountMax * 2)
@@ -624,7 +625,7 @@ public class GameManager : MonoBehaviour
             playTimeDayCount = totalDayCount;
             if (dayresult > 0)
             {
-                // An even, non-zero number of elapsed halves passes true here, which SetDayOrNight
+                // An even dayresult is a night half, so true is passed here, which SetDayOrNight
                 // treats as night; isNight is then set to the same value to match.
                 bool isDay = ((dayresult % 2) == 0);
                 SetDayOrNight(isDay ? true : false, 0f, true);

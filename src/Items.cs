@@ -70,6 +70,8 @@ public class Items : MonoBehaviour
 
 				EatThisImage.gameObject.SetActive(true);
 
+				// A marker despawned without SetOffEatMe still runs its loop from its last life.
+				EatThisImage.DOKill();
 				EatThisImage.localScale = Vector3.one;
 
 				EatThisImage.DOScale(Vector3.one * 1.2f, 0.25f).SetLoops(-1, LoopType.Yoyo);

@@ -82,9 +82,9 @@ public class _PlayerHero : MonoBehaviour {
         attackable = attackCurrentTime < 0f;
 
         ani.SetFloat("velocity", myRig.velocity.magnitude);
-        // This is true whenever any collider overlaps a 0.1 radius around the hero, and layers are
-        // not filtered.
-        collWithEnemy = Physics2D.OverlapCircle(transform.position, 0.1f);
+        // True when an enemy's collider overlaps a 0.1 radius around the hero; the hero's own
+        // colliders are on other layers.
+        collWithEnemy = Physics2D.OverlapCircle(transform.position, 0.1f, 1 << Enums.LAYER_ENEMY);
         
         
     }
