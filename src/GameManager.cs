@@ -368,7 +368,7 @@ public class GameManager : MonoBehaviour
                 // durationTime goes from 1 at the start of a half-cycle to 0 at its end; with
                 // SunOffset 20, targetX goes from 20 down to -20 across the sky.
                 float durationTime = 1 - (playtimeCount / ChangeDayCountMax);
-                float targetX = maxDistance * durationTime - 20;
+                float targetX = maxDistance * durationTime - SunOffset;
                 SunAndMoonObjectTransform.DOMoveX(targetX, delayTime).SetEase(Ease.Linear);
                 // The bob is measured from defaultSunPosY, which is only recorded in
                 // OnPlayerStartGame, so the bob is relative to the start height.
@@ -449,7 +449,7 @@ public class GameManager : MonoBehaviour
         // Running sun tweens are killed first, or they would carry on toward the old target and
         // override the reset position.
         SunAndMoonObjectTransform.DOKill();
-        SunAndMoonObjectTransform.transform.position = new Vector2(20f, 8f);
+        SunAndMoonObjectTransform.transform.position = new Vector2(SunOffset, 8f);
         UIManager.Instance.DayText.text = string.Format("DAY {0}", playTimeDayCount);
         playtimeCount = 0f;
     }
@@ -720,7 +720,7 @@ public class GameManager : MonoBehaviour
             beforeRecordTwo = ObscuredPrefs.GetFloat("BESTRECORDTWO");
         float maxDistance = SunOffset * 2;
         float durationTime = 1 - (playtimeCount / ChangeDayCountMax);
-        float targetX = maxDistance * durationTime - 20;
+        float targetX = maxDistance * durationTime - SunOffset;
         SunAndMoonObjectTransform.transform.position = new Vector2(targetX, 8f);
         // Scaling to zero first and then growing with OutBack makes the sun pop in; the
         // zero-duration tween still completes through DOTween, so the grow starts one update
@@ -963,7 +963,7 @@ public class GameManager : MonoBehaviour
         // Only keys 0 to 4 are read, which matches the five entries SortingMyBestRecord keeps. The
         // method adds to myBestScoreList without clearing it, so calling it twice duplicates the
         // scores.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Enums.maxBestScorelistCount; i++)
         {
             bool bestScorecheckbool = ObscuredPrefs.HasKey ("myBestScoreList" + i);
             if(bestScorecheckbool)
@@ -1445,43 +1445,43 @@ public class GameManager : MonoBehaviour
         switch (index)
         {
             case 1:
-                if (playTimeDayCount <= 15)
+                if (playTimeDayCount <= Enums.DAYSHOPCHECK_LEVEL_1)
                 {
                     returnResult = true;
                 }
                 break;
             case 2:
-                if (playTimeDayCount <= 14)
+                if (playTimeDayCount <= Enums.DAYSHOPCHECK_LEVEL_2)
                 {
                     returnResult = true;
                 }
                 break;
             case 3:
-                if (playTimeDayCount <= 13)
+                if (playTimeDayCount <= Enums.DAYSHOPCHECK_LEVEL_3)
                 {
                     returnResult = true;
                 }
                 break;
             case 4:
-                if (playTimeDayCount <= 12)
+                if (playTimeDayCount <= Enums.DAYSHOPCHECK_LEVEL_4)
                 {
                     returnResult = true;
                 }
                 break;
             case 5:
-                if (playTimeDayCount <= 11)
+                if (playTimeDayCount <= Enums.DAYSHOPCHECK_LEVEL_5)
                 {
                     returnResult = true;
                 }
                 break;
             case 6:
-                if (playTimeDayCount <= 10)
+                if (playTimeDayCount <= Enums.DAYSHOPCHECK_LEVEL_6)
                 {
                     returnResult = true;
                 }
                 break;
             case 7:
-                if (playTimeDayCount <= 9)
+                if (playTimeDayCount <= Enums.DAYSHOPCHECK_LEVEL_7)
                 {
                     returnResult = true;
                 }
@@ -1532,9 +1532,9 @@ public class GameManager : MonoBehaviour
     public void SortingMyBestRecord()
     {
         myBestScoreList.Sort (CompareClass);
-        if (myBestScoreList.Count > 5)
+        if (myBestScoreList.Count > Enums.maxBestScorelistCount)
         {
-            for (int i = myBestScoreList.Count - 1; i >= 5; i--)
+            for (int i = myBestScoreList.Count - 1; i >= Enums.maxBestScorelistCount; i--)
             {
                 myBestScoreList.RemoveAt (i);
             }
@@ -1549,7 +1549,7 @@ public class GameManager : MonoBehaviour
     public void SetTitleDoRongNyong()
     {
         int hatIndex = ObscuredPrefs.HasKey ("CurrentHatIndex") ? ObscuredPrefs.GetInt ("CurrentHatIndex") : 0;
-        bool checkGoldenHeadTHing = hatIndex == 10;
+        bool checkGoldenHeadTHing = hatIndex == Enums.GOLD_LIZARDINDEX;
         Title_GoldDorongNyong.gameObject.SetActive (checkGoldenHeadTHing);
         Title_DorongNyong.gameObject.SetActive (!checkGoldenHeadTHing);
         if (checkGoldenHeadTHing) {

@@ -129,9 +129,9 @@ public class Items : MonoBehaviour
 	IEnumerator SpiterShootCoroutine()
 	{
 		canEat = false;
-		// Layer 19 is held for 0.15 seconds while the gem leaves, then set to 16 and canEat turned
-		// on.
-		myTransform.gameObject.layer = 19;
+		// The spitting layer is held for 0.15 seconds while the gem leaves, then the items layer is
+		// set and canEat turned on.
+		myTransform.gameObject.layer = Enums.LAYER_SPITING;
 
 		float ShootY = Random.Range(10f, 20f);
 		float ShootX = Random.Range(-3f, 3f);
@@ -142,7 +142,7 @@ public class Items : MonoBehaviour
 
 		yield return new WaitForSeconds(0.15f);
 
-		myTransform.gameObject.layer = 16;
+		myTransform.gameObject.layer = Enums.LAYER_ITEMS;
 		canEat = true;
 	}
 
@@ -176,7 +176,7 @@ public class Items : MonoBehaviour
 		int LayerName = coll.gameObject.layer;
 		switch (LayerName)
 		{
-			case 8:
+			case Enums.LAYER_GROUND:
 
 				HitGround();
 

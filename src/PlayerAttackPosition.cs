@@ -17,7 +17,7 @@ public class PlayerAttackPosition : MonoBehaviour {
     void OnTriggerStay2D(Collider2D coll){
         int layerObj = coll.gameObject.layer;
         switch (layerObj) {
-            case 12:
+            case Enums.LAYER_ENEMY:
                     if(playerObj.attackable && playerObj.isAlive){
                         _Castle _castleObj = coll.gameObject.GetComponent<_Castle>();
                         if(_castleObj.IsAlive){

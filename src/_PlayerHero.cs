@@ -142,7 +142,7 @@ public class _PlayerHero : MonoBehaviour {
         int layerObj = coll.gameObject.layer;
         switch (layerObj) {
 
-            case 11:// 플레이어 집
+            case Enums.LAYER_SAFEZONE:// 플레이어 집
 
             // Arriving home during tutorial step 3 plays the last tutorial animation; the shop
             // button is then shown anyway.
@@ -161,7 +161,7 @@ public class _PlayerHero : MonoBehaviour {
 				isCollWithHome = true;
 
                 break;
-            case 16:  // 아이템
+            case Enums.LAYER_ITEMS:  // 아이템
 
                 // In tutorial step 2, touching an item moves the tutorial on to step 3 before the
                 // item is picked up.
@@ -194,7 +194,7 @@ public class _PlayerHero : MonoBehaviour {
         int layerObj = coll.gameObject.layer;
         switch (layerObj) {
 
-            case 11:// 플레이어 집
+            case Enums.LAYER_SAFEZONE:// 플레이어 집
 				// Leaving home always hides the shop button.
 				UIManager.Instance.SetShopButton(false);
 				if(isCollWithHome){
@@ -238,8 +238,8 @@ public class _PlayerHero : MonoBehaviour {
 
     public void Attack(_Castle obj, float DMG){
         
-        // Step 0 is the first tutorial step; the first hit moves the tutorial on to STEP_2.
-        if(GameManager.TutorialMode && (int)GameManager.tutorialSteps == 0 ){
+        // The first hit moves the tutorial on to STEP_2.
+        if(GameManager.TutorialMode && GameManager.tutorialSteps == TutotialSteps.STEP_1 ){
             // 튜토리얼 모드가 활성화 되어있는 경우 
             // 공격하는 경우 다음 과정 LV.2로 수행
             GameManager.tutorialSteps = TutotialSteps.STEP_2;
@@ -279,7 +279,7 @@ public class _PlayerHero : MonoBehaviour {
 
         // Hat index 10 switches every animation to its GOLD_ version, which has the same speed
         // rules.
-        string goldPrefix = (int)GameManager.CurrentHatIndex == 10 ? "GOLD_" : string.Empty;
+        string goldPrefix = (int)GameManager.CurrentHatIndex == Enums.GOLD_LIZARDINDEX ? "GOLD_" : string.Empty;
 
         string aniName = goldPrefix + name;
 

@@ -99,7 +99,7 @@ public class _PlayerPet : MonoBehaviour {
         int layerObj = coll.gameObject.layer;
         switch (layerObj) {
 
-            case 16:  // 아이템
+            case Enums.LAYER_ITEMS:  // 아이템
 
              
 
@@ -297,7 +297,7 @@ public class _PlayerPet : MonoBehaviour {
         int layerObj = coll.gameObject.layer;
         switch (layerObj) {
             // Castle contact drives the attacks, and they are rate-limited by attackable.
-            case 12:
+            case Enums.LAYER_ENEMY:
 
                 if(attackable){
                     Attack(coll.gameObject.GetComponent<_Castle>(), Damage);
