@@ -191,7 +191,7 @@ public class GameManager : MonoBehaviour
         Camera.main.orthographicSize = appHeight * holeRatio;
 
         if (defaultGold > 0)
-            Gold = ( int )defaultGold;
+            Gold = defaultGold;
 
         if (Instance == null)
         {
@@ -906,11 +906,11 @@ public class GameManager : MonoBehaviour
             // score and this path treats the lowest score as the best.
             myBestScoreList.Add (myScore);
             SortingMyBestRecord();
-            float worldRecordCheck = ObscuredPrefs.HasKey ("WorldRecord") ? (float)ObscuredPrefs.GetFloat ("WorldRecord") : UIManager.Instance.defaultWorldRecord;
+            float worldRecordCheck = ObscuredPrefs.HasKey ("WorldRecord") ? ObscuredPrefs.GetFloat ("WorldRecord") : UIManager.Instance.defaultWorldRecord;
             // The stored world record is overwritten only when the best score is equal to or lower
             // than it.
             if (myBestScoreList [0] <= worldRecordCheck) {
-                ObscuredPrefs.SetFloat ("WorldRecord", (float)myBestScoreList [0]);
+                ObscuredPrefs.SetFloat ("WorldRecord", myBestScoreList [0]);
             }
             // When both earlier record keys exist and this run's score is no lower than the best,
             // the two records loaded at the start of the run are written back over the stored
@@ -965,8 +965,7 @@ public class GameManager : MonoBehaviour
         // scores.
         for (int i = 0; i < Enums.maxBestScorelistCount; i++)
         {
-            bool bestScorecheckbool = ObscuredPrefs.HasKey ("myBestScoreList" + i);
-            if(bestScorecheckbool)
+            if(ObscuredPrefs.HasKey ("myBestScoreList" + i))
                 myBestScoreList.Add (ObscuredPrefs.GetFloat ("myBestScoreList" + i));
         }
         CurrentHatIndex = ( ObscuredPrefs.HasKey("CurrentHatIndex") ) ? ObscuredPrefs.GetInt("CurrentHatIndex") : 0;
@@ -1412,8 +1411,7 @@ public class GameManager : MonoBehaviour
         bool checkIsCleared = false;
         for (int i = 0; i < MissionClearStats.Length; i++)
         {
-            int myIndex = 0;
-            myIndex = ScrollManager.scrollColumns[i].myIndex;
+            int myIndex = ScrollManager.scrollColumns[i].myIndex;
             if (myIndex != 0 && myIndex != 12 && myIndex <= 7 && !MissionClearStats[myIndex - 1])
             {
                 bool clearMyMission = returnMission(myIndex);
@@ -1502,7 +1500,7 @@ public class GameManager : MonoBehaviour
 
     public static Color getColorBaseFloat(int r, int g, int b, int a)
     {
-        return new Color ((float)r / 255f, (float)g / 255f, (float)b / 255f, (float)a / 255f);
+        return new Color (r / 255f, g / 255f, b / 255f, a / 255f);
 
     }
     public void AddCastleHitCount()

@@ -148,7 +148,7 @@ public class UIManager : MonoBehaviour
     /// current while the run goes on.</summary>
     public void IngameTimeFormatSeconds()
     {
-        int seconds = (int)(float)GameManager.myScore;
+        int seconds = (int)GameManager.myScore;
         timeText.text = string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);
     }
 

@@ -240,64 +240,50 @@ using EZ_Pooling;
         /// </summary>
         int ReturnBreakLevel(float currentHP)
         {
-            float MAXHp = MAX_HP;
-
-            float offset = MAXHp / breakPerLevelSpritesFront.Length;
-
-            int returnvalue = 0;
+            float offset = MAX_HP / breakPerLevelSpritesFront.Length;
 
             if(currentHP <= offset * 1)
             {
-                returnvalue = 7;
-                return returnvalue;
+                return 7;
             }
 
             if(currentHP > offset * 1 && currentHP <= offset * 2)
             {
-                returnvalue = 6;
-                return returnvalue;
+                return 6;
             }
 
             if (currentHP > offset * 2 && currentHP <= offset * 3)
             {
-                returnvalue = 5;
-                return returnvalue;
+                return 5;
             }
 
             if (currentHP > offset * 3 && currentHP <= offset * 4)
             {
-                returnvalue = 4;
-                return returnvalue;
+                return 4;
             }
 
             if (currentHP > offset * 4 && currentHP <= offset * 5)
             {
-                returnvalue = 3;
-                return returnvalue;
+                return 3;
             }
 
             if (currentHP > offset * 5 && currentHP <= offset * 6)
             {
-                returnvalue = 2;
-                return returnvalue;
+                return 2;
             }
 
             if (currentHP > offset * 6 && currentHP <= offset * 7)
             {
-                returnvalue = 1;
-                return returnvalue;
+                return 1;
             }
 
             if (currentHP > offset * 7)
             {
-
-                returnvalue = 0;
-
-                return returnvalue;
+                return 0;
             }
 
 
-            return returnvalue;
+            return 0;
         }
 
     }

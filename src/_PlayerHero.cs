@@ -215,25 +215,23 @@ public class _PlayerHero : MonoBehaviour {
 		// Facing comes from the sign of the X scale, while the Y scale is kept as it is.
 		transform.localScale = new Vector2(moveRight ? defaultScaleX : -defaultScaleX, myTransform.localScale.y);
 
-		float currentSpeed = CurrentSpeed;
-		Vector2 moveDir = new Vector2(moveRight ? currentSpeed : -currentSpeed, 0f);
+		Vector2 moveDir = new Vector2(moveRight ? CurrentSpeed : -CurrentSpeed, 0f);
 
         if(moveRight){
             // Below top speed the velocity jumps straight to full speed; above it, it falls back
             // by 0.15 each call.
-            if(myRig.velocity.x < currentSpeed){
+            if(myRig.velocity.x < CurrentSpeed){
                 myRig.velocity = moveDir;
-            }else if(myRig.velocity.x > currentSpeed){
+            }else if(myRig.velocity.x > CurrentSpeed){
                 myRig.velocity += new Vector2(-0.15f, 0f);
             }
         }else{
-            if(myRig.velocity.x > -currentSpeed){
+            if(myRig.velocity.x > -CurrentSpeed){
                 myRig.velocity = moveDir;
-            }else if(myRig.velocity.x < -currentSpeed){
+            }else if(myRig.velocity.x < -CurrentSpeed){
 				myRig.velocity += new Vector2(0.15f, 0f);
             }
         }
-        CurrentSpeed = currentSpeed;
     }
 
     public void Attack(_Castle obj, float DMG){
@@ -381,7 +379,7 @@ public class _PlayerHero : MonoBehaviour {
         for (int i = 0; i < myWeapons.Length; i++) {
             // Only the weapon at the enum's index is shown; an index out of range hides every
             // weapon.
-            myWeapons[i].gameObject.SetActive( i == (int)index? true : false );
+            myWeapons[i].gameObject.SetActive( i == index? true : false );
 			
         }
         myEquipState.SetIdle();

@@ -73,8 +73,7 @@ namespace Percent
 		
 		internal void saveTexture(string prefUrlName, string prefFileName, Texture2D texture, string url)
 		{
-			byte[] bytes;
-			bytes = texture.EncodeToPNG ();
+			byte[] bytes = texture.EncodeToPNG ();
 			
 			// The name is the current time as a file-time number. The file is written before the
 			// prefs, so a failed write leaves the old entry in place.
