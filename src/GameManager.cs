@@ -292,17 +292,17 @@ public class GameManager : MonoBehaviour
                 float progressRatio = playtimeCount / ChangeDayCountMax;
                 UIManager.Instance.WatchProgress.fillAmount = progressRatio;
 
-                int x = 0;
+                int buyableCount = 0;
                 // The hint icon is shown only when at least one item can be bought but is not yet
                 // owned, the home is off screen, and the player is not touching the home.
                 foreach (ShopColumn item in allItemList)
                 {
                     if (!item.isBought && item.canBuy)
                     {
-                        x++;
+                        buyableCount++;
                     }
                 }
-                if (x > 0)
+                if (buyableCount > 0)
                 {
                     if (!HomeIsShowing)
                     {
@@ -455,13 +455,13 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// When tru is true this fades to night and sets isNight; when false it fades to day. Fades use
+    /// When toNight is true this fades to night and sets isNight; when false it fades to day. Fades use
     /// SetUpdate(true), so they run on unscaled time even while timeScale is 0, but the cloud fades
     /// do not.
     /// </summary>
-    public void SetDayOrNight(bool tru, float durationTime, bool setStringOnStart)
+    public void SetDayOrNight(bool toNight, float durationTime, bool setStringOnStart)
     {
-        if (tru)
+        if (toNight)
         {
             // Each sky and ground array is accessed at indexes 0 and 1 only, so each must hold at
             // least two renderers.
@@ -625,12 +625,11 @@ public class GameManager : MonoBehaviour
             playTimeDayCount = totalDayCount;
             if (dayresult > 0)
             {
-                // An even dayresult is a night half, so true is passed here, which SetDayOrNight
-                // treats as night; isNight is then set to the same value to match.
-                bool isDay = ((dayresult % 2) == 0);
-                SetDayOrNight(isDay ? true : false, 0f, true);
-                UIManager.Instance.SetWatch(isDay);
-                isNight = isDay;
+                // An even dayresult is a night half.
+                bool isNightHalf = ((dayresult % 2) == 0);
+                SetDayOrNight(isNightHalf, 0f, true);
+                UIManager.Instance.SetWatch(isNightHalf);
+                isNight = isNightHalf;
             }
             else
             {
@@ -780,10 +779,10 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public static void SetParticleEmission(ParticleSystem particleObj, float emissionRate)
     {
-        var temp = particleObj.emission;
-        var tempMainKey = temp.rate;
-        tempMainKey.constantMax = emissionRate;
-        temp.rate = tempMainKey;
+        var emission = particleObj.emission;
+        var rate = emission.rate;
+        rate.constantMax = emissionRate;
+        emission.rate = rate;
     }
 
     public IEnumerator ChangeScene(string name)
@@ -924,9 +923,9 @@ public class GameManager : MonoBehaviour
             }
             if (!checkBool)
             {
-                float cnt = myBestScoreList.Count > 0 ? myBestScoreList[0] : 1000f;
-                cnt *= 1000f;
-                SA.Common.Pattern.Singleton<UM_GameServiceManager>.Instance.SubmitScore ("leaderboard_bestrecord", ( long )cnt);
+                float leaderboardScore = myBestScoreList.Count > 0 ? myBestScoreList[0] : 1000f;
+                leaderboardScore *= 1000f;
+                SA.Common.Pattern.Singleton<UM_GameServiceManager>.Instance.SubmitScore ("leaderboard_bestrecord", ( long )leaderboardScore);
                 checkBool = true;
             }
 
@@ -1351,8 +1350,8 @@ public class GameManager : MonoBehaviour
 
     IEnumerator loadSceneCoroutine()
     {
-        AsyncOperation aync = SceneManager.LoadSceneAsync("Game");
-        while (!aync.isDone)
+        AsyncOperation async = SceneManager.LoadSceneAsync("Game");
+        while (!async.isDone)
         {
             yield return null;
         }
@@ -1529,7 +1528,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void SortingMyBestRecord()
     {
-        myBestScoreList.Sort (CompareClass);
+        myBestScoreList.Sort (CompareScores);
         if (myBestScoreList.Count > Enums.maxBestScorelistCount)
         {
             for (int i = myBestScoreList.Count - 1; i >= Enums.maxBestScorelistCount; i--)
@@ -1547,10 +1546,10 @@ public class GameManager : MonoBehaviour
     public void SetTitleDoRongNyong()
     {
         int hatIndex = ObscuredPrefs.HasKey ("CurrentHatIndex") ? ObscuredPrefs.GetInt ("CurrentHatIndex") : 0;
-        bool checkGoldenHeadTHing = hatIndex == Enums.GOLD_LIZARDINDEX;
-        Title_GoldDorongNyong.gameObject.SetActive (checkGoldenHeadTHing);
-        Title_DorongNyong.gameObject.SetActive (!checkGoldenHeadTHing);
-        if (checkGoldenHeadTHing) {
+        bool isGoldenHat = hatIndex == Enums.GOLD_LIZARDINDEX;
+        Title_GoldDorongNyong.gameObject.SetActive (isGoldenHat);
+        Title_DorongNyong.gameObject.SetActive (!isGoldenHat);
+        if (isGoldenHat) {
             Title_GoldDorongNyong.DOAnchorPosX (minLeft, 0);
             Title_GoldDorongNyong.DOAnchorPosX (maxRight, 5f).SetLoops (-1, LoopType.Yoyo).SetEase (Ease.Linear);
         } else {
@@ -1569,7 +1568,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Orders the scores ascending; equal scores return 0.
     /// </summary>
-    int CompareClass(float c1, float c2) 
+    int CompareScores(float c1, float c2) 
     {
         if (c1 < c2) return -1;
         else if (c1 > c2) return 1;

@@ -10,34 +10,34 @@ public class InappPanelColumns : MonoBehaviour {
 	public Text GotItTEXT;
 
 	public Image button;
-	private Button maButton;
+	private Button myButton;
 
 	public float myOutY;
 	public float myDefaultY;
 
 	void OnEnable () {
 		// Cached here because Reset and OnOut both touch it; they must not run before OnEnable.
-		maButton = button.GetComponent<Button> ();
+		myButton = button.GetComponent<Button> ();
 
 		Reset ();
 	}
 	public void Reset () {
 		// Owned columns lose their buy button and show the owned label instead.
-		if (returnBool (index)) {
+		if (isPurchased (index)) {
 			UNLOCKText.text = string.Empty;
 			InfoText.text = string.Empty;
 			GotItTEXT.text = "GOT IT";
 
 			button.enabled = false;
-			maButton.enabled = false;
+			myButton.enabled = false;
 		 } else {
 			button.enabled = true;
-			maButton.enabled = true;
+			myButton.enabled = true;
 		}
 	}
 
 	public void OnOut () {
-		maButton.enabled = false;
+		myButton.enabled = false;
 	}
 
 	public void SetToCenter () {
@@ -46,20 +46,20 @@ public class InappPanelColumns : MonoBehaviour {
 		recttransform.anchoredPosition = new Vector2 (0, recttransform.anchoredPosition.y);
 	}
 
-	bool returnBool (int index ) {
-		bool tru = false;
+	bool isPurchased (int index ) {
+		bool purchased = false;
 
 		if (index == 0) {
-			 tru =(bool)GameManager.PurchasedColumnList[0];
+			 purchased = GameManager.PurchasedColumnList[0];
 		} else if (index == 1) {
-			tru = (bool)GameManager.PurchasedColumnList[1];
+			purchased = GameManager.PurchasedColumnList[1];
 		} else if (index == 2) {
-			tru = (bool)GameManager.PurchasedColumnList[2];
+			purchased = GameManager.PurchasedColumnList[2];
 		} else if (index == 3) {
-			tru = (bool)GameManager.PurchasedColumnList[3];
+			purchased = GameManager.PurchasedColumnList[3];
 		}
 
 
-		return tru;
+		return purchased;
 	}
 }

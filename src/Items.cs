@@ -173,8 +173,8 @@ public class Items : MonoBehaviour
 
 	void OnTriggerEnter2D(Collider2D coll)
 	{
-		int LayerName = coll.gameObject.layer;
-		switch (LayerName)
+		int layerObj = coll.gameObject.layer;
+		switch (layerObj)
 		{
 			case Enums.LAYER_GROUND:
 

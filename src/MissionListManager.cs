@@ -65,18 +65,18 @@ public class MissionListManager : MonoBehaviour {
             bool isCurrent = currentIndex == i;
             
 
-            Sprite temp = new Sprite();
+            Sprite checkImage = new Sprite();
             if (isClear)
             {
                 // CheckImages[0] is the cleared icon and CheckImages[1] the uncleared one.
-                temp = CheckImages[0];
+                checkImage = CheckImages[0];
             }   
             else
             {
-                temp = CheckImages[1];
+                checkImage = CheckImages[1];
             }
                 
-            MissionColumnList[i].Init(i, temp, (isCurrent ? isCurrentColor : isNotCurrentColor), MissionStrings[i]);
+            MissionColumnList[i].Init(i, checkImage, (isCurrent ? isCurrentColor : isNotCurrentColor), MissionStrings[i]);
         }
     }
 
@@ -104,17 +104,17 @@ public class MissionListManager : MonoBehaviour {
 
             
 
-            Sprite temp = new Sprite();
+            Sprite checkImage = new Sprite();
             if (isClear)
             {
-                temp = CheckImages[0];
+                checkImage = CheckImages[0];
             }
             else
             {
-                temp = CheckImages[1];
+                checkImage = CheckImages[1];
             }
 
-            MissionColumnList[i].Init(i, temp, isNotCurrentColor, MissionStrings[i]);
+            MissionColumnList[i].Init(i, checkImage, isNotCurrentColor, MissionStrings[i]);
         }
     }
 

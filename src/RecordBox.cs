@@ -53,20 +53,20 @@ public class RecordBox : MonoBehaviour {
 			SetOff (offDelay);
 		});
 
-		var firston = false;
+		var isFaster = false;
 		// A best of zero or less means no personal record yet.
 		if (bestScore > 0) {
-			firston = currentScore <= sectionScore  ? true : false;
-			CompareBestText.color = firston ? UppertoColor : LowertoColor;
+			isFaster = currentScore <= sectionScore  ? true : false;
+			CompareBestText.color = isFaster ? UppertoColor : LowertoColor;
 
-			var c = 0f;
-			if (firston) {
-				c = sectionScore - currentScore;
-				CompareBestText.text = "-" + FormatSeconds (c);
+			var bestDiff = 0f;
+			if (isFaster) {
+				bestDiff = sectionScore - currentScore;
+				CompareBestText.text = "-" + FormatSeconds (bestDiff);
 			}
 			else {
-				c = currentScore - sectionScore;
-				CompareBestText.text = "+" + FormatSeconds (c);
+				bestDiff = currentScore - sectionScore;
+				CompareBestText.text = "+" + FormatSeconds (bestDiff);
 			}
 
 			MyBestRecordText.text = FormatSeconds(sectionScore);
@@ -80,8 +80,8 @@ public class RecordBox : MonoBehaviour {
 		var checkWorldRecord = isOne ? WORLD_RECORD_ONE : WORLD_RECORD_TWO;
 		 // A time equal to or under the stored best replaces it, but checkWorldRecord keeps the
 		 // old value for the comparison below.
-		 firston = currentScore <= checkWorldRecord ? true : false;
-		if (firston) {
+		 isFaster = currentScore <= checkWorldRecord ? true : false;
+		if (isFaster) {
 			if (isOne) {
 				ObscuredPrefs.SetFloat ("WORLD_RECORD_ONE",currentScore);
 			}
@@ -91,18 +91,18 @@ public class RecordBox : MonoBehaviour {
 		}
 
 
-		firston = currentScore <= checkWorldRecord ? true : false;
-		CompareWorldText.color = firston ? UppertoColor : LowertoColor;
+		isFaster = currentScore <= checkWorldRecord ? true : false;
+		CompareWorldText.color = isFaster ? UppertoColor : LowertoColor;
 
-		var cc = 0f;
+		var worldDiff = 0f;
 
-		if (firston ) {
+		if (isFaster ) {
 
-			cc = currentScore - checkWorldRecord;
-			CompareWorldText.text = "-" + FormatSeconds(cc);	
+			worldDiff = currentScore - checkWorldRecord;
+			CompareWorldText.text = "-" + FormatSeconds(worldDiff);	
 		} else {
-			cc = checkWorldRecord - currentScore;
-			CompareWorldText.text = "+" + FormatSeconds(cc);
+			worldDiff = checkWorldRecord - currentScore;
+			CompareWorldText.text = "+" + FormatSeconds(worldDiff);
 		}
 
 		// Shows the stored best as it was before this lap, even when it was just beaten.

@@ -40,9 +40,9 @@ public class ScrollColumns : MonoBehaviour {
 		SetThisColor (CanUse);
 	}
 
-	public void SetThisColor (bool tru) {
+	public void SetThisColor (bool canUse) {
 
-		myImage.color = tru ? Color.white : GameManager.getColorBaseFloat (50,50,50,255);
+		myImage.color = canUse ? Color.white : GameManager.getColorBaseFloat (50,50,50,255);
 	}
 
 	void OnEnable()

@@ -38,8 +38,8 @@ public class ScrollColumnsManager : MonoBehaviour {
 		
 		
 		// The saved index is used directly into scrollColumns, so it must stay below its length.
-		int getCurrentHatIndex =  ObscuredPrefs.HasKey ("CurrentHatIndex") ? ObscuredPrefs.GetInt ("CurrentHatIndex") : 0;
-		centerColumns = scrollColumns [getCurrentHatIndex];
+		int currentHatIndex =  ObscuredPrefs.HasKey ("CurrentHatIndex") ? ObscuredPrefs.GetInt ("CurrentHatIndex") : 0;
+		centerColumns = scrollColumns [currentHatIndex];
 		bttnLength = scrollColumns.Length;
 		distance = new float[bttnLength];
 		distRePosition = new float[bttnLength];
@@ -55,8 +55,8 @@ public class ScrollColumnsManager : MonoBehaviour {
 
 		StartCoroutine ("UpdateCoroutine");
 
-		SetCenterOnStart (getCurrentHatIndex);
-		SetArrow (getCurrentHatIndex);
+		SetCenterOnStart (currentHatIndex);
+		SetArrow (currentHatIndex);
 	}
 
 	void OnDisable () {
@@ -100,11 +100,11 @@ public class ScrollColumnsManager : MonoBehaviour {
 			minDistance = Mathf.Min(distance);
 
 			for (int x = 0; x < scrollColumns.Length; x++) {
-				var minC = minDistance == distance[x] ? true : false;
+				var isCenter = minDistance == distance[x] ? true : false;
 
-				scrollColumns [x].IamCenter = minC;
+				scrollColumns [x].IamCenter = isCenter;
 
-				if (minC) {
+				if (isCenter) {
 					missionManager.ResetMissionColumns (scrollColumns[x].myIndex);
 
 					minButtonNum = x;	

@@ -78,11 +78,11 @@ public class SetPlayerWeaponAtFrame : MonoBehaviour {
 		SetHatRotation(true);
 	}	
 	
-	public void SetWeaponRotation(bool tru){
+	public void SetWeaponRotation(bool isDefault){
 		// The rotation is written only when it differs, which avoids a transform change on every
 		// animation event.
-		if(WeaponHeadTransform.transform.localRotation.eulerAngles != (tru ? defaultRot : flipedRot) ){
-			WeaponHeadTransform.transform.localRotation= Quaternion.Euler(tru ? defaultRot : flipedRot);
+		if(WeaponHeadTransform.transform.localRotation.eulerAngles != (isDefault ? defaultRot : flipedRot) ){
+			WeaponHeadTransform.transform.localRotation= Quaternion.Euler(isDefault ? defaultRot : flipedRot);
 			}
 	}
 	public void CheckAndSetLocalWeaponPos(Vector3 lastPos){
@@ -99,9 +99,9 @@ public class SetPlayerWeaponAtFrame : MonoBehaviour {
 		}
 	}
 	
-	public void SetHatRotation(bool tru){
-		if(HatHeadTransform.transform.localRotation.eulerAngles != (tru ? defaultRot : flipedRot) ){
-			HatHeadTransform.transform.localRotation= Quaternion.Euler(tru ? defaultRot : flipedRot);
+	public void SetHatRotation(bool isDefault){
+		if(HatHeadTransform.transform.localRotation.eulerAngles != (isDefault ? defaultRot : flipedRot) ){
+			HatHeadTransform.transform.localRotation= Quaternion.Euler(isDefault ? defaultRot : flipedRot);
 		}
 	}
 	

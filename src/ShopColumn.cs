@@ -388,7 +388,7 @@ public class ShopColumn : MonoBehaviour
     /// With true, marks one-time items SOLD OUT and applies their effect once. With false, shows
     /// the price and enables the button only if the gold covers it.
     /// </summary>
-    private void SetBoughtCallback(bool tru) 
+    private void SetBoughtCallback(bool bought) 
     {
         if(!GameManager.TutorialMode)
         {
@@ -397,7 +397,7 @@ public class ShopColumn : MonoBehaviour
 
         
 
-        if (tru) 
+        if (bought) 
         {
             //#Pet #7 Setting
             if(!ConsumableItem)
@@ -445,7 +445,7 @@ public class ShopColumn : MonoBehaviour
         }
     }
 
-    private void SetBoughtTextFade(bool tru)
+    private void SetBoughtTextFade(bool bought)
     {
     }
 

@@ -52,9 +52,8 @@ public class TitleCoins : MonoBehaviour
 
     void OnEnable()
     {
-        // This calls the class's own iterator method, not MonoBehaviour.StartCoroutine, so
-        // OnDisable can stop this exact instance.
-        startco = StartCoroutine();
+        // Kept so OnDisable can stop this exact instance.
+        startco = CheckFallCoroutine();
 
         StartCoroutine(startco);
     }
@@ -63,7 +62,7 @@ public class TitleCoins : MonoBehaviour
     {
         StopCoroutine(startco);
     }
-    IEnumerator StartCoroutine()
+    IEnumerator CheckFallCoroutine()
     {
         // One cached wait object is reused, so the fall check runs once per second, not every
         // frame.

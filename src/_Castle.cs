@@ -70,9 +70,9 @@ using EZ_Pooling;
         {
             isGrowing = false;
 
-            float offset = ObscuredPrefs.HasKey("ENEMY_HP") ? ObscuredPrefs.GetFloat("ENEMY_HP") : MAX_HP;
+            float startHP = ObscuredPrefs.HasKey("ENEMY_HP") ? ObscuredPrefs.GetFloat("ENEMY_HP") : MAX_HP;
 
-            Current_HP = offset;
+            Current_HP = startHP;
 
             SetMyBreakPoint(ReturnBreakLevel(Current_HP));
 

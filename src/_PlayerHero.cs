@@ -208,8 +208,8 @@ public class _PlayerHero : MonoBehaviour {
 
         // An attack animation already playing is not cut off by walking.
         if(currentAnimation != CurrentPlayerAnimation.Attack){
-			bool goldMode = GameManager.mySpeedType == SpeedType.DEFAULT;
-            SetAnimation(goldMode ? "Run" : "Idle");
+			bool onFoot = GameManager.mySpeedType == SpeedType.DEFAULT;
+            SetAnimation(onFoot ? "Run" : "Idle");
         }
 
 		// Facing comes from the sign of the X scale, while the Y scale is kept as it is.
@@ -265,9 +265,9 @@ public class _PlayerHero : MonoBehaviour {
     }
 
     public void FinishedCallback(){
-        bool goldMode = GameManager.mySpeedType == SpeedType.DEFAULT;
+        bool onFoot = GameManager.mySpeedType == SpeedType.DEFAULT;
         if(myRig.velocity.magnitude > 0.1f){
-            SetAnimation(goldMode ? "Run" : "Idle");
+            SetAnimation(onFoot ? "Run" : "Idle");
         }else{
             SetAnimation("Idle");
         }

@@ -16,7 +16,7 @@ public class _PlayerPet : MonoBehaviour {
     /// Picker and spitter pets patrol between x = -9 and x = 9 in world space.
     /// </summary>
     float minLeftPos = -9f;
-    float minRightPos = 9f;
+    float maxRightPos = 9f;
 
     float defaultScaleX;
 
@@ -144,7 +144,7 @@ public class _PlayerPet : MonoBehaviour {
 
     IEnumerator SpiterCoroutine(){
         float spiterCountCool = 1f;
-        WaitForSeconds dealy = new WaitForSeconds(1);
+        WaitForSeconds delay = new WaitForSeconds(1);
         while(true){
 			
             if(GameManager.GameStarted){
@@ -160,7 +160,7 @@ public class _PlayerPet : MonoBehaviour {
                     }
 
                     spiterCountCool = 1f;
-                    yield return dealy;
+                    yield return delay;
                 }
                 PickerMove();
                 
@@ -273,7 +273,7 @@ public class _PlayerPet : MonoBehaviour {
             }
         }else{
             Move(true);
-            if(transform.position.x > minRightPos){
+            if(transform.position.x > maxRightPos){
                 taggedRight = true;
             }
 

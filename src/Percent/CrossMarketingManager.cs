@@ -78,9 +78,9 @@ namespace Percent
 					
 					if (instance == null)
 					{
-						GameObject obj2 = new GameObject();
-						obj2.name = "@PercentCrossMarketing";
-						instance = obj2.AddComponent(typeof(CrossMarketingManager)) as CrossMarketingManager;
+						GameObject managerObject = new GameObject();
+						managerObject.name = "@PercentCrossMarketing";
+						instance = managerObject.AddComponent(typeof(CrossMarketingManager)) as CrossMarketingManager;
 					}
 				}
 				

@@ -48,12 +48,12 @@ namespace Percent
 			return false;
 		}
 		
-		internal bool isCacheExist(int gamdId, string url)
+		internal bool isCacheExist(int gameId, string url)
 		{
 			// Keys are a prefix plus the game ID; a hit in either the image slot or the icon slot
 			// counts.
-			if( isCacheExist(PREF_GAME_IMG_URL + gamdId, PREF_GAME_IMG_FILE_NAME + gamdId, url) 
-			   || isCacheExist( PREF_GAME_ICON_IMG_URL + gamdId, PREF_GAME_ICON_IMG_FILE_NAME + gamdId, url))
+			if( isCacheExist(PREF_GAME_IMG_URL + gameId, PREF_GAME_IMG_FILE_NAME + gameId, url) 
+			   || isCacheExist( PREF_GAME_ICON_IMG_URL + gameId, PREF_GAME_ICON_IMG_FILE_NAME + gameId, url))
 			{
 				return true;
 			}
