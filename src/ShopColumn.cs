@@ -90,7 +90,6 @@ public class ShopColumn : MonoBehaviour
         }
 
 
-        //#Pet #1 Setting
         ConsumableItem = myItemType == shopItemType.PET_PICKER_BUY ||myItemType == shopItemType.PET_SPITER_BUY || myItemType == shopItemType.PET_ATTACKER_BUY;
 
 
@@ -157,7 +156,6 @@ public class ShopColumn : MonoBehaviour
         }
 
 
-        //#Pet #2 Setting - CheckCanBuy
         if (!ConsumableItem && isBought)
         {
             return;
@@ -255,7 +253,6 @@ public class ShopColumn : MonoBehaviour
         }
 
 
-        //# fixed Pet shop error
         costText.text = string.Format("{0}", this.Cost);
 
     }
@@ -335,10 +332,8 @@ public class ShopColumn : MonoBehaviour
 
 
 
-        //#Pet #3 Setting
         if(!ConsumableItem)
         {
-            //#Pet #4 Setting
             isBought = isbought;
            
             SetBoughtCallback(isBought);
@@ -399,7 +394,6 @@ public class ShopColumn : MonoBehaviour
 
         if (bought) 
         {
-            //#Pet #7 Setting
             if(!ConsumableItem)
             {
                 //구매아이템이면 소드아웃 이펙트 활성화
@@ -472,7 +466,6 @@ public class ShopColumn : MonoBehaviour
     /// </summary>
     public void PurchaseIt()
     {
-        //#Pet #6 Setting
 
         //Pet Cost Check
         if (!ConsumableItem && isBought)
@@ -523,7 +516,6 @@ public class ShopColumn : MonoBehaviour
     /// </summary>
     public void SetIsBought()
     {
-        //#Pet #5 Setting
 
         switch (myItemType)
         {
@@ -683,7 +675,6 @@ public class ShopColumn : MonoBehaviour
 
 
 
-        //# Fixed PET ADD ERROR
         if(!ConsumableItem)
         {
             isAdded = true;
